@@ -84,8 +84,6 @@ namespace UnityEngine
             return component;
         }
 
-        public T GetComponent<T>() => Components.OfType<T>().FirstOrDefault();
-
         public void SetActive(bool value) => activeSelf = value;
     }
 
@@ -99,8 +97,6 @@ namespace UnityEngine
             get => gameObject.name;
             set => gameObject.name = value;
         }
-
-        public T GetComponent<T>() => gameObject.GetComponent<T>();
     }
 
     public class MonoBehaviour : Component
