@@ -267,6 +267,6 @@ namespace UnityEngine
             behaviour.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
                 ?.Invoke(behaviour, BindingFlags.DoNotWrapExceptions, null, null, null);
 
-        private static List<MonoBehaviour> ActiveBehaviours() => Object.FindObjectsOfType<MonoBehaviour>().ToList();
+        private static MonoBehaviour[] ActiveBehaviours() => Object.FindObjectsOfType<MonoBehaviour>();
     }
 }

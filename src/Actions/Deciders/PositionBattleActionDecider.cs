@@ -22,7 +22,6 @@ namespace Code.OfficeGame.BattleMode.Actions.Deciders
         private CancellationTokenSource _previewCts;
         private bool _hasAim;
         private Vector3 _aimedPoint;
-        private Vector3 _previewTarget;
         private BattleActionData _previewData;
 
         public PositionBattleActionDecider(MarkerManager markerManager, HoloCop holoCop, EntityProperties entity)
@@ -68,6 +67,8 @@ namespace Code.OfficeGame.BattleMode.Actions.Deciders
 
             _marker.Toggle(true);
             _marker.MoveMarker(hit.point);
+            // A new aim starts the preview's run afresh.
+            if (!_hasAim || (hit.point - _aimedPoint).sqrMagnitude > 0f) _previewData = null;
             _aimedPoint = hit.point;
             _hasAim = true;
             result.Position = hit.point;
@@ -82,11 +83,7 @@ namespace Code.OfficeGame.BattleMode.Actions.Deciders
         private bool PreviewStep(HoloCop holoCop, float tickDelta)
         {
             if (!_hasAim) return false;
-            if (_previewData == null || (_previewTarget - _aimedPoint).sqrMagnitude > 0f)
-            {
-                _previewTarget = _aimedPoint;
-                _previewData = _previewMove.MountAndGetFrames(_entity, new PositionBattleActionDeciderResult { Position = _previewTarget });
-            }
+            _previewData ??= _previewMove.MountAndGetFrames(_entity, new PositionBattleActionDeciderResult { Position = _aimedPoint });
 
             bool finished = _previewMove.Tick(tickDelta, _entity, null, _previewData);
             if (finished) _previewData = null;
