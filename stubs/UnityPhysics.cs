@@ -89,11 +89,12 @@ namespace UnityEngine
             float nearest = float.PositiveInfinity;
             foreach (BoxCollider box in EnabledBoxes(~(1 << IgnoreRaycastLayer)))
             {
+                Vector3 boxMin = box.WorldCenter - box.WorldHalfExtents, boxMax = box.WorldCenter + box.WorldHalfExtents;
                 float enter = 0f, exit = float.PositiveInfinity;
                 for (int axis = 0; axis < 3; axis++)
                 {
                     float origin = Axis(ray.origin, axis), direction = Axis(ray.direction, axis);
-                    float min = Axis(box.WorldCenter - box.WorldHalfExtents, axis), max = Axis(box.WorldCenter + box.WorldHalfExtents, axis);
+                    float min = Axis(boxMin, axis), max = Axis(boxMax, axis);
                     if (MathF.Abs(direction) < 1e-8f)
                     {
                         if (origin < min || origin > max) exit = -1f;
