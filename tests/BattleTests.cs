@@ -43,6 +43,18 @@ namespace Tests
         }
 
         [Fact]
+        public void End_WhileChoosingTheMovePoint_DoesNotOpenTheMenuAgain()
+        {
+            Assert.True(_scene.Click("Move"));
+            _scene.Aim(3f, 4f);
+            _scene.End();
+            _scene.RunFrames(2);
+            Assert.Equal(CursorLockMode.Locked, Cursor.lockState);
+            Assert.Empty(_scene.MenuButtons);
+            Assert.Empty(_scene.ShownMarkers);
+        }
+
+        [Fact]
         public void Move_ToTheClickedGroundPoint_WalksThereAndAsksAgain()
         {
             Assert.True(_scene.Click("Move"));

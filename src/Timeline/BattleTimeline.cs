@@ -178,8 +178,9 @@ namespace Code.OfficeGame.BattleMode.Timeline
             BattleActionType decidedAction = BattleActionType.None;
             
             BattleActionDecisionResult decision = null;
-            // A None choice or a cancelled decider sends the player back to the action menu.
-            while (decidedAction == BattleActionType.None || ctx.IsCancellationRequested)
+            // A None choice or a cancelled decider sends the player back to the action menu; a
+            // cancelled battle leaves the loop and ends the decision.
+            while (decidedAction == BattleActionType.None && !ctx.IsCancellationRequested)
             {
                 // The cursor is confined while the menu is open and locked again while a decider
                 // runs; the camera state cast assumes the battle camera state is active.
@@ -211,6 +212,7 @@ namespace Code.OfficeGame.BattleMode.Timeline
                 _battleActionDeciders[deciderType].UnmountDecider();
             }
             
+            ctx.ThrowIfCancellationRequested();
             // Reached only if the loop exits without a decider result.
             if(decision == null) throw new ArgumentNullException(nameof(decision));
             // The decider does not know which action it served, so the chosen action type is
