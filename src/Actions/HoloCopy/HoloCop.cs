@@ -2,6 +2,7 @@ using System;
 using System.Threading;
 using Code.Game.Gameplay.Player;
 using Cysharp.Threading.Tasks;
+using KinematicCharacterController;
 using UnityEngine;
 
 namespace Code.OfficeGame.BattleMode.Actions.HoloCopy
@@ -15,8 +16,8 @@ namespace Code.OfficeGame.BattleMode.Actions.HoloCopy
         private Func<HoloCop, float, bool> _action;
         
         [SerializeField] private MovementController movementController;
-        [SerializeField] private KinematicCharacterController.KinematicCharacterMotor motor;
-        [SerializeField] private KinematicCharacterController.KinematicCharacterMotor originMotor;
+        [SerializeField] private KinematicCharacterMotor motor;
+        [SerializeField] private KinematicCharacterMotor originMotor;
         [SerializeField] private Animator animator;
         [SerializeField] private Animator originAnimator;
 
