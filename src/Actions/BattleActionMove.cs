@@ -1,5 +1,6 @@
 using Code.Game.Gameplay.Player;
 using Code.OfficeGame.BattleMode.Actions.Deciders;
+using KinematicCharacterController;
 using UnityEngine;
 using UnityEngine.AI;
 
@@ -19,7 +20,7 @@ namespace Code.OfficeGame.BattleMode.Actions
         public override bool Tick(float tickDelta, EntityProperties entity, BattleActionDecisionResult battleActionDecisionResult, BattleActionData battleActionData)
         {
             MovementBattleActionData movementData = (MovementBattleActionData)battleActionData;
-            Code.Game.Gameplay.Player.MovementController movementController = entity.MovementController;
+            MovementController movementController = entity.MovementController;
         
             // No path, or a path already consumed, finishes at once.
             if (movementData.Corners == null || movementData.CurrentCornerIndex >= movementData.Corners.Length)
@@ -45,12 +46,12 @@ namespace Code.OfficeGame.BattleMode.Actions
                     break;
             }
 
-            if (!(movementData.CurrentCornerIndex < movementData.Corners.Length))
+            if (movementData.CurrentCornerIndex >= movementData.Corners.Length)
             {
                 StopMovementAndFinish(entity.MovementController);
                 // Still steps the character system once, so the stop inputs apply on this tick as
                 // well.
-                KinematicCharacterController.KinematicCharacterSystem.Simulate(tickDelta, KinematicCharacterController.KinematicCharacterSystem.CharacterMotors, KinematicCharacterController.KinematicCharacterSystem.PhysicsMovers);
+                KinematicCharacterSystem.Simulate(tickDelta, KinematicCharacterSystem.CharacterMotors, KinematicCharacterSystem.PhysicsMovers);
                 return true;
             }
 
@@ -78,7 +79,7 @@ namespace Code.OfficeGame.BattleMode.Actions
         
             movementController.SetInputs(ref inputs);
             // Moves all character motors and physics movers, not just this one.
-            KinematicCharacterController.KinematicCharacterSystem.Simulate(tickDelta, KinematicCharacterController.KinematicCharacterSystem.CharacterMotors, KinematicCharacterController.KinematicCharacterSystem.PhysicsMovers);
+            KinematicCharacterSystem.Simulate(tickDelta, KinematicCharacterSystem.CharacterMotors, KinematicCharacterSystem.PhysicsMovers);
 
             Vector3 updatedPosition = movementController.Motor.TransientPosition;
             Vector3 toFinalDestination = movementData.Corners[^1] - updatedPosition;
@@ -96,7 +97,7 @@ namespace Code.OfficeGame.BattleMode.Actions
             return false;
         }
 
-        private void StopMovementAndFinish(Code.Game.Gameplay.Player.MovementController movementController)
+        private void StopMovementAndFinish(MovementController movementController)
         {
             Debug.Log("MovementFinished");
             AICharacterInputs stopInputs = new AICharacterInputs 
@@ -140,7 +141,7 @@ namespace Code.OfficeGame.BattleMode.Actions
         /// Estimates the frame count from horizontal path length at full speed: 3.15 units minus
         /// 0.15 at 0.1 per tick gives 30 frames.
         /// </summary>
-        private int CalculatePathFrames(Vector3[] corners, Code.Game.Gameplay.Player.MovementController movementController)
+        private int CalculatePathFrames(Vector3[] corners, MovementController movementController)
         {
             if (corners == null || corners.Length < 2) return 0;
         
