@@ -25,8 +25,7 @@ namespace Code.OfficeGame.BattleMode.Actions
         public override BattleActionData MountAndGetFrames(EntityProperties entity, BattleActionDecisionResult result)
         {
             // 120 frames at 60 ticks per second is two seconds of battle time.
-            WaitBattleActionData battleActionData = new WaitBattleActionData{WaitFrames = 120};
-            return battleActionData;
+            return new WaitBattleActionData{WaitFrames = 120};
         }
     }
 }
